@@ -179,6 +179,9 @@ public class GameController : MonoBehaviour {
 			fish.isTouchesLocked = true;
 			fish.OnCorrect();
 			correctFish = fish.transform;
+			score++;
+			guiController.SetScore(score);
+			guiController.ShakeScore();
 			// Drawn above the other fish while being caught.
 			correctFish.GetComponent<SpriteRenderer>().sortingOrder = 10;
 

@@ -62,12 +62,15 @@ public class GuiController : MonoBehaviour {
 
 		SoundsController.instance.menuBg.Play();
 		gameOver.SetActive(false);
+		defScoreTablePos = scoreTable.position;
 
 		if(PlayerPrefs.HasKey("music")==false){
 			PlayerPrefs.SetInt("music",1);
 		}
 
 		isMusicOn = (PlayerPrefs.GetInt("music")==1)? true : false;
+		musicRenderer.sprite = (isMusicOn==true)?musicOn : musicOff;
+		SoundsController.instance.gameBg.volume = (isMusicOn==true)? 1 : 0;
 
 	}
 	
@@ -134,6 +137,7 @@ public class GuiController : MonoBehaviour {
 		iTween.MoveTo(scoreTable.gameObject,iTween.Hash("y",defScoreTablePos.y,"time",0.3f,"easetype",iTween.EaseType.easeOutBounce));
 	}
 	public void SetScore(int val){
+		scoreTF.SetText(val.ToString());
 	}
 
 	public void ShowGameOver(){

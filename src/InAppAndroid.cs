@@ -97,6 +97,10 @@ public class InAppAndroid : MonoBehaviour {
 
 	
 	public void OnPurchaseRefunded(){
+		isBuyInProgress = false;
+		adsBtnRenderer.sprite = defBtn;
+		adsBtn.collider2D.enabled = true;
+		collider2D.enabled = true;
 	}
 
 	private void OnPurchaseSucceeded(){
