@@ -205,13 +205,12 @@ namespace UnityEngine {
 		}
 	}
 
-	/// <summary>Orthographic: orthographicSize world units from the screen's middle to its top.</summary>
+	/// <summary>Orthographic: the screen is 10 world units high.</summary>
 	public class Camera : Behaviour {
 		public static Camera main;
-		public float orthographicSize = 5;
 		public Camera() { main = this; }
 
-		float Unit => 2 * orthographicSize / Screen.height;
+		float Unit => 10f / Screen.height;
 		public Vector3 ScreenToWorldPoint(Vector3 p) {
 			var c = transform.position;
 			return new Vector3(c.x + (p.x - Screen.width / 2f) * Unit, c.y + (p.y - Screen.height / 2f) * Unit, c.z + p.z);
