@@ -281,15 +281,15 @@ public class GameTests {
 	[Fact]
 	public void TextLabelLaysOutItsDigits() {
 		var label = Start(true, Scene.Frame).scoreTF;
-		label.SetText("1 2");
-		Scene.Wait(Scene.Frame);
-		var glyphs = label.gameObject.GetComponentsInChildren<SpriteRenderer>(true);
-		Assert.Equal("(-0.75, 0) (0.15, 0)", string.Join(" ", glyphs.Select(g => g.transform.position - label.transform.position)));
+		Func<string, string> layout = text => {
+			label.SetText(text);
+			Scene.Wait(Scene.Frame);
+			return string.Join(" ", label.gameObject.GetComponentsInChildren<SpriteRenderer>(true).Select(g => g.transform.position - label.transform.position));
+		};
+		Assert.Equal("(-0.75, 0) (0.15, 0)", layout("1 2"));
 		Assert.Equal(1.5f, label.summWidth, 4);
 		label.align = TextLabel.TextFieldAlign.RIGHT;
-		label.SetText("12");
-		Scene.Wait(Scene.Frame);
-		Assert.Equal("(-0.6, 0) (0, 0)", string.Join(" ", label.gameObject.GetComponentsInChildren<SpriteRenderer>(true).Select(g => g.transform.position - label.transform.position)));
+		Assert.Equal("(-0.6, 0) (0, 0)", layout("12"));
 		Assert.ThrowsAny<IndexOutOfRangeException>(() => label.SetText("x"));
 	}
 
