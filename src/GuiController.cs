@@ -93,9 +93,9 @@ public class GuiController : MonoBehaviour {
 			if(window==item){
 				window.SetActive(true);
 				iTween.Stop(window);
-				window.transform.position = Vector3.up*(-16f);
+				window.transform.position = Vector3.up*(-hideY);
 			}
-			iTween.MoveTo(item, iTween.Hash("y",(window==item)?0:16, "time", time, "easetype", (window==item)?iTween.EaseType.easeOutElastic:iTween.EaseType.easeInCubic));
+			iTween.MoveTo(item, iTween.Hash("y",(window==item)?0:hideY, "time", time, "easetype", (window==item)?iTween.EaseType.easeOutElastic:iTween.EaseType.easeInCubic));
 		}
 
 		yield return new WaitForSeconds(time);
