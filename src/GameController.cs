@@ -140,7 +140,6 @@ public class GameController : MonoBehaviour {
 
 			targetFish = Instantiate(fishesPrefab[Random.Range(0,hardPositions.Length)]) as GameObject;
 			
-			float step = 3f;
 			// Needs at least as many prefabs as hardPositions.
 			for(int i=0;i<hardPositions.Length;i++){ 
 				GameObject go = Instantiate(fishesPrefab[i], new Vector3(15+hardPositions[i].transform.position.x,hardPositions[i].transform.position.y,0),new Quaternion(0,0,0,0)) as GameObject;
@@ -214,9 +213,8 @@ public class GameController : MonoBehaviour {
 			int rnd = Random.Range(0,fishesPrefab.Length);
 
 			GameObject t1 = fishesPrefab[rnd];
-			GameObject t2 = fishesPrefab[i];
 
-			fishesPrefab[rnd] = t2;
+			fishesPrefab[rnd] = fishesPrefab[i];
 			fishesPrefab[i] = t1;
 		}
 	}

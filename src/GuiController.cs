@@ -68,7 +68,7 @@ public class GuiController : MonoBehaviour {
 			PlayerPrefs.SetInt("music",1);
 		}
 
-		isMusicOn = (PlayerPrefs.GetInt("music")==1)? true : false;
+		isMusicOn = PlayerPrefs.GetInt("music")==1;
 		musicRenderer.sprite = (isMusicOn==true)?musicOn : musicOff;
 		SoundsController.instance.gameBg.volume = (isMusicOn==true)? 1 : 0;
 

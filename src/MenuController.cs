@@ -9,7 +9,7 @@ public class MenuController : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		print((float)Screen.width/4*3+"/"+(float)Screen.height);
+		print((float)Screen.width/4*3+"/"+Screen.height);
 		bg.localScale = new Vector3((float)Screen.width/4*3/Screen.height,1,1);
 	}
 	

@@ -16,7 +16,7 @@ public class MuteUnmute : MonoBehaviour {
 		// With no stored value, the scene's default sprite and sound state are left as they are.
 		if(PlayerPrefs.HasKey("mute")){
 			muteBtn.sprite = (PlayerPrefs.GetInt("mute")==1)? unmute:mute;
-			SoundsController.instance.Mute( (PlayerPrefs.GetInt("mute")==1)?true : false);
+			SoundsController.instance.Mute(PlayerPrefs.GetInt("mute")==1);
 			if(PlayerPrefs.GetInt("mute")==0){
 				animator.Play("DanceBtn");
 			}else{

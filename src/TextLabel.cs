@@ -43,8 +43,7 @@ public class TextLabel : MonoBehaviour {
 			
 			// Sprites are looked up by asset name, so each sprite must be named after its
 			// character; a missing character gives index -1 and throws.
-			Sprite ss=fontSprites[System.Array.IndexOf(names,charName)];
-			return ss;
+			return fontSprites[System.Array.IndexOf(names,charName)];
 	}
 	
 	public void SetText(string wordStr)
