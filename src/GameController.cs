@@ -98,7 +98,7 @@ public class GameController : MonoBehaviour {
 			}
 
 			Destroy(fishConteiner.gameObject);
-			SortFishArray();
+			ShuffleFishArray();
 		}
 		if(correctFish!=null){
 			print("Destroy(targetFish)");
@@ -208,7 +208,7 @@ public class GameController : MonoBehaviour {
 	/// Swaps each slot with a random one, so which fish appear in the early slots changes each
 	/// round.
 	/// </summary>
-	private void SortFishArray(){
+	private void ShuffleFishArray(){
 		for(int i=0;i<fishesPrefab.Length;i++){
 			int rnd = Random.Range(0,fishesPrefab.Length);
 

@@ -23,7 +23,7 @@ public class SimpleButton : MonoBehaviour {
 		if(isLocked)
 			return;
 		
-		transform.localPosition=prevY;
+		transform.localPosition=prevPosition;
 		
 	}
 	
@@ -38,7 +38,7 @@ public class SimpleButton : MonoBehaviour {
 		if(isLocked)
 			return;
 		
-		transform.localPosition=prevY;
+		transform.localPosition=prevPosition;
 			
 		// Nothing is sent when the message name is empty or the global mouse lock is set; the
 		// click sound still plays.
@@ -54,7 +54,7 @@ public class SimpleButton : MonoBehaviour {
 			SoundsController.instance.click.Play();
 	}
 	
-	Vector3 prevY;
+	Vector3 prevPosition;
 	void OnMouseDown()
 	{
 		isSimpleButtonPressed=true;
@@ -62,7 +62,7 @@ public class SimpleButton : MonoBehaviour {
 		if(isLocked)
 			return;
 		
-		prevY=transform.localPosition;
+		prevPosition=transform.localPosition;
 		// Sinks the button 0.1 units while held; the position saved before this is restored on
 		// release, and locked buttons neither sink nor restore.
 		transform.localPosition-=Vector3.up*0.1f;
