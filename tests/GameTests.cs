@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// One test a job, each through the start's own scene; the engine's state is static, so they run one at a time.
+// One test for each thing the game does, each through the start's own scene; the engine's state is static, so they run one at a time.
 public class GameTests {
 
 	readonly StringWriter log = new StringWriter();
